@@ -1,0 +1,12 @@
+using System.Windows;
+
+namespace WinUI.Windows
+{
+    public partial class EditAnalysisWindow 
+    {
+        public EditAnalysisWindow()
+        {
+            InitializeComponent();
+        }
+    }
+}
