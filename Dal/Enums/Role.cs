@@ -1,0 +1,19 @@
+using System.ComponentModel;
+
+namespace Dal.Enums
+{
+    public enum Role
+    {
+        [Description("Регистратура")]
+        Registry,
+
+        [Description("Лаборант")]
+        Analyst,
+
+        [Description("Администратор")]
+        Admin,
+
+        [Description("Суперадминистратор")]
+        SuperAdmin
+    }
+}
