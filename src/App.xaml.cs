@@ -15,6 +15,12 @@ using WinUI.Models.EntityData;
 using WinUI.Services;
 using WinUI.Utils;
 using System.Collections.Generic;
+using Contracts.DataContracts.EntityData;
+using Contracts.Requests;
+using Nelibur.ObjectMapper;
+using WinUI.Models;
+using WinUI.ViewModel;
+using WinUI.ViewModel.Administration;
 
 namespace WinUI
 {
@@ -195,6 +201,26 @@ namespace WinUI
         private void InitDependencies()
         {
             kernel.Bind<IReportGenerator>().ToConstant(new ReportGenerator());
+
+            TinyMapper.Bind<AffiliateDto, AffiliateModel>();
+            TinyMapper.Bind<AnalysisDto, AnalysisModel>();
+            TinyMapper.Bind<AnalysisModel, AnalysisDto>();
+            TinyMapper.Bind<DiagnosisDto, DiagnosisModel>();
+            TinyMapper.Bind<DiagnosisModel, DiagnosisDto>();
+            TinyMapper.Bind<DoctorDto, DoctorModel>();
+            TinyMapper.Bind<DoctorModel, DoctorDto>();
+            TinyMapper.Bind<PatientDto, PatientModel>();
+            TinyMapper.Bind<PatientModel, PatientDto>();
+            TinyMapper.Bind<PatientViewModel, SearchPatientsRequest>();
+            TinyMapper.Bind<PriceListItemDto, PriceListModel>();
+            TinyMapper.Bind<PriceListModel, PriceListItemDto>();
+            TinyMapper.Bind<ResearchDto, ResearchModel>();
+            TinyMapper.Bind<ResearchModel, ResearchDto>();
+            TinyMapper.Bind<UserDto, UserModel>();
+            TinyMapper.Bind<UserModel, UserDto>();
+            TinyMapper.Bind<UserModel, UserLoginModel>();
+            TinyMapper.Bind<UserModel, UserViewModel>();
+            TinyMapper.Bind<UserViewModel, UserModel>();
         }
 
         public static WinUI.Windows.MainWindow TheMainWindow { get; set; }

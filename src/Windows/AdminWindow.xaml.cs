@@ -1,9 +1,6 @@
 using System.Windows;
-using Gat.Controls;
 using WinUI.Communication;
 using WinUI.Models.EntityData;
-using WinUI.Parsers;
-using WinUI.PopupMessage;
 using WinUI.Utils;
 using WinUI.ViewModel.Administration;
 

@@ -43,6 +43,7 @@ namespace WinUI.Windows
                 { AnalysisType.Tpha, AnalysesAdditional },
                 { AnalysisType.Tsh, AnalysesAdditional },
                 { AnalysisType.Rw, AnalysesAdditional },
+                { AnalysisType.General, AnalysesAdditional },
                 { AnalysisType.Rpr, AnalysesRare },
                 { AnalysisType.Urinalysis, AnalysesRare },
                 { AnalysisType.Coprogram, AnalysesRare },

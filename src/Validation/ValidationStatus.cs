@@ -1,0 +1,10 @@
+namespace WinUI.Validation
+{
+    public enum ValidationStatus
+    {
+        Ok,
+        NullValue,
+        Warning,
+        Error
+    }
+}
