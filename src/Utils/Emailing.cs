@@ -45,7 +45,7 @@ namespace WinUI.Utils
                 }
                 finished.ForEach(x => x.IsChosen = true);
             }
-            catch (Exception ex) when (ex is SmtpException || ex is FormatException || ex is InvalidOperationException)
+            catch (Exception ex)
             {
                 PopupMessageManager.Warning("Не удалось отправить письмо: " + ex.Message);
             }
