@@ -164,11 +164,6 @@ namespace Server
 
         private AnalysisFinishedResponse SaveAnalysis(AnalysisDto dto)
         {
-            if (dto != null && dto.ResearchId == Guid.Empty && dto.Research != null)
-            {
-                dto.ResearchId = dto.Research.Id;
-            }
-
             var item = priceList.FirstOrDefault(x => x.Id == dto?.PriceListItem?.Id);
             Save(analyses, dto);
             dto.Research = null;
