@@ -170,7 +170,10 @@ namespace WinUI.Analyses
 
         private void SaveExecute(object window)
         {
+            // ForceValidate rebuilds the suggestion of an unfinished analysis; keep what the editor shows.
+            var shownConclusion = Conclusion;
             var warnings = ResultsViewModel.ForceValidate();
+            Conclusion = shownConclusion;
             if (!ResultsViewModel.IsValid)
             {
                 PopupMessageManager.Warning("Некоторые поля заполнены неверно");
