@@ -165,6 +165,7 @@ namespace Server
         private AnalysisFinishedResponse SaveAnalysis(AnalysisDto dto)
         {
             var item = priceList.FirstOrDefault(x => x.Id == dto?.PriceListItem?.Id);
+            var wasFinished = analyses.Any(x => x.Id == dto?.Id && x.IsFinished);
             Save(analyses, dto);
             dto.Research = null;
             dto.PriceListItem = item ?? dto.PriceListItem;
@@ -172,7 +173,7 @@ namespace Server
             var response = new AnalysisFinishedResponse { Analysis = WithResearch(dto) };
             var all = analyses.Where(x => x.ResearchId == dto.ResearchId).ToList();
             var research = researches.FirstOrDefault(x => x.Id == dto.ResearchId);
-            if (research != null && all.All(x => x.IsFinished))
+            if (research != null && !wasFinished && all.All(x => x.IsFinished))
             {
                 response.AnalysisIds = all.ConvertAll(x => x.Id);
                 response.IsAutoEmail = research.IsAutoEmail;
