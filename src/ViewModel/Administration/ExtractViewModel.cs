@@ -8,7 +8,7 @@
 using Contracts.DataContracts.EntityData;
 using Contracts.Requests;
 using GalaSoft.MvvmLight;
-using GalaSoft.MvvmLight.Command;
+using GalaSoft.MvvmLight.CommandWpf;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;
