@@ -7,7 +7,7 @@ using WinUI.Models.EntityData;
 
 namespace WinUI.ViewModel
 {
-    public sealed class PatientListItemViewModel : ViewModelBase
+    public sealed class PatientListItemViewModel : ObservableObject
     {
         private int unemailAnalysisCount;
 
