@@ -31,10 +31,11 @@ namespace WinUI.Validation
             }
             try
             {
-                // A format failure makes the value null instead of throwing.
+                // A format failure or a number too large for T makes the value null instead of
+                // throwing.
                 this.cz = (T)Convert.ChangeType(value, typeof(T));
             }
-            catch (FormatException)
+            catch (Exception ex) when (ex is FormatException || ex is OverflowException)
             {
                 this.cz = default;
                 this.isNull = true;

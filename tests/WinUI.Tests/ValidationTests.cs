@@ -54,6 +54,7 @@ namespace WinUI.Tests
                 Assert.False(new AnalysisValue<double>(missing).Less(5));
                 Assert.False(new AnalysisValue<double>(missing).Greater(-5));
             }
+            Assert.False(new AnalysisValue<int>("99999999999").Greater(5));
         }
     }
 }
