@@ -94,6 +94,7 @@ namespace WinUI.Tests
         {
             Assert.True(Open(AnalysisType.Spermogramma, itemName: "Спермограмма (строгие критерии)").ResultsViewModel.IsSpermogrammaByKruger);
             Assert.False(Open(AnalysisType.Spermogramma).ResultsViewModel.IsSpermogrammaByKruger);
+            Assert.False(Open(AnalysisType.Spermogramma, itemName: null).ResultsViewModel.IsSpermogrammaByKruger);
         }
 
         [Fact]

@@ -65,7 +65,7 @@ namespace WinUI.ViewModel.Common
         }
 
         [XmlIgnore]
-        public bool IsSpermogrammaByKruger => ConcreteAnalysis.Contains("строгие критерии");
+        public bool IsSpermogrammaByKruger => ConcreteAnalysis?.Contains("строгие критерии") == true;
 
         protected string ConcreteAnalysis => model?.Model?.PriceListItem?.Name;
 
