@@ -14,7 +14,7 @@ namespace WinUI.Validation
 
         private readonly bool isNull;
 
-        private readonly T cz;
+        private readonly T value;
 
         #endregion
 
@@ -26,18 +26,18 @@ namespace WinUI.Validation
             this.isNull = string.IsNullOrWhiteSpace(value) || value.Trim() == "-";
             if (this.isNull)
             {
-                this.cz = default;
+                this.value = default;
                 return;
             }
             try
             {
                 // A format failure or a number too large for T makes the value null instead of
                 // throwing.
-                this.cz = (T)Convert.ChangeType(value, typeof(T));
+                this.value = (T)Convert.ChangeType(value, typeof(T));
             }
             catch (Exception ex) when (ex is FormatException || ex is OverflowException)
             {
-                this.cz = default;
+                this.value = default;
                 this.isNull = true;
             }
         }
@@ -46,7 +46,7 @@ namespace WinUI.Validation
 
         #region Public Properties
 
-        public readonly T Value => this.cz;
+        public readonly T Value => this.value;
 
         #endregion
 
