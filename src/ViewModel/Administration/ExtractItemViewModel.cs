@@ -1,5 +1,5 @@
 /*
- * Holds one row of the period report as display strings; FromExtactItem formats the server item's
+ * Holds one row of the period report as display strings; FromExtractItem formats the server item's
  * cost and counts with the current culture, so separators follow the user's locale.
  */
 using System.Globalization;
@@ -25,7 +25,7 @@ namespace WinUI.ViewModel.Administration
         /// <summary>
         /// String cells let the summary rows built elsewhere leave a column empty.
         /// </summary>
-        public static ExtractItemViewModel FromExtactItem(Contracts.DataContracts.ExtractItem item)
+        public static ExtractItemViewModel FromExtractItem(Contracts.DataContracts.ExtractItem item)
         {
             return new ExtractItemViewModel
             {

@@ -86,7 +86,7 @@ namespace WinUI.ViewModel.Administration
 				DoctorId = DoctorId,
 				PriceListItemId = PriceListItemId
 			});
-			foreach (var item in extract.Items.Select(ExtractItemViewModel.FromExtactItem))
+			foreach (var item in extract.Items.Select(ExtractItemViewModel.FromExtractItem))
 				Items.Add(item);
 			// Each column is summed over the returned items, e.g. counts 3 and 5 give "8"; an
 			// empty result gives zeros.
