@@ -349,7 +349,7 @@ namespace WinUI.Windows
         /// Prints the finished, unprinted analyses of the selected grid row, loaded from the
         /// server. Each analysis is stored as soon as it is flagged.
         /// </summary>
-        private void PrintUnprined_OnClick(object sender, RoutedEventArgs e)
+        private void PrintUnprinted_OnClick(object sender, RoutedEventArgs e)
         {
             var patient = (PatientListItemViewModel) GridPatients.SelectedValue;
             var toPrint = ServerConnector.GetAnalysesByPatientId(patient.Patient.Id)
