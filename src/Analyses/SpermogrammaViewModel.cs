@@ -38,7 +38,7 @@ namespace WinUI.Analyses
             var diagnoses = new List<string>();
             if (new AnalysisValue<double>(Volume).Less(1.5))
                 diagnoses.Add("Гипоспермия");
-            if (AllHasTire(Concentration, ProgressiveMotility, NormalForms))
+            if (AllAreDashes(Concentration, ProgressiveMotility, NormalForms))
                 diagnoses.Add("Азооспермия");
             if (new AnalysisValue<double>(Concentration).Less(15))
                 diagnoses.Add("Олигозооспермия");

@@ -177,7 +177,7 @@ namespace WinUI.ViewModel.Common
         /// <summary>
         /// True only when every argument is exactly "-"; with no arguments All returns true.
         /// </summary>
-        protected static bool AllHasTire(params string[] properties)
+        protected static bool AllAreDashes(params string[] properties)
         {
             return properties.All(property => property == "-");
         }
