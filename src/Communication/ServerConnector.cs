@@ -3,6 +3,8 @@ using Nelibur.ObjectMapper;
 using Nelibur.ServiceModel.Clients;
 using System.Collections.Generic;
 using System.Linq;
+using Contracts.DataContracts;
+using Contracts.DataContracts.EntityData;
 using Contracts.Requests;
 using Contracts.Requests.AddOrUpdate;
 using Contracts.Requests.GetAll;
@@ -43,7 +45,7 @@ namespace WinUI.Communication
         {
             var response = Client.Post<AnalysisFinishedResponse>(new AddOrUpdateAnalysisRequest
             {
-                Dto = TinyMapper.Map<Contracts.DataContracts.EntityData.AnalysisDto>(model)
+                Dto = TinyMapper.Map<AnalysisDto>(model)
             });
             // Writes the server-assigned Id and resolved price list item back into the caller's
             // model, so later saves carry the server's Id.
@@ -54,9 +56,9 @@ namespace WinUI.Communication
 
         public static PatientModel AddOrUpdatePatient(PatientModel model)
         {
-            var response = Client.Post<Contracts.DataContracts.EntityData.PatientDto>(new AddOrUpdatePatientRequest
+            var response = Client.Post<PatientDto>(new AddOrUpdatePatientRequest
             {
-                Dto = TinyMapper.Map<Contracts.DataContracts.EntityData.PatientDto>(model)
+                Dto = TinyMapper.Map<PatientDto>(model)
             });
             // Returns a new model mapped from the response. The argument itself is left unchanged,
             // so callers must use the return value to see the server's Id.
@@ -65,38 +67,38 @@ namespace WinUI.Communication
 
         public static void AddOrUpdateResearch(ResearchModel model)
         {
-            var response = Client.Post<Contracts.DataContracts.EntityData.DtoBase>(new AddOrUpdateResearchRequest
+            var response = Client.Post<DtoBase>(new AddOrUpdateResearchRequest
             {
-                Dto = TinyMapper.Map<Contracts.DataContracts.EntityData.ResearchDto>(model)
+                Dto = TinyMapper.Map<ResearchDto>(model)
             });
             // Only the Id comes back from the server; the rest of the model stays as sent.
             model.Id = response.Id;
         }
 
         public static List<AffiliateModel> GetAllAffiliates()
-            => Client.Get<List<Contracts.DataContracts.EntityData.AffiliateDto>>(new GetAllAffiliatesRequest())
+            => Client.Get<List<AffiliateDto>>(new GetAllAffiliatesRequest())
                 .ConvertAll(TinyMapper.Map<AffiliateModel>);
 
         public static List<DiagnosisModel> GetAllDiagnoses()
-            => Client.Get<List<Contracts.DataContracts.EntityData.DiagnosisDto>>(new GetAllDiagnosesRequest())
+            => Client.Get<List<DiagnosisDto>>(new GetAllDiagnosesRequest())
                 .ConvertAll(TinyMapper.Map<DiagnosisModel>);
 
         public static List<DoctorModel> GetAllDoctors()
-            => Client.Get<List<Contracts.DataContracts.EntityData.DoctorDto>>(new GetAllDoctorsRequest())
+            => Client.Get<List<DoctorDto>>(new GetAllDoctorsRequest())
                 .ConvertAll(TinyMapper.Map<DoctorModel>);
 
         public static List<UserModel> GetAllExecutors()
-            => Client.Get<List<Contracts.DataContracts.EntityData.UserDto>>(new GetAllExecutorsRequest())
+            => Client.Get<List<UserDto>>(new GetAllExecutorsRequest())
                 .ConvertAll(TinyMapper.Map<UserModel>);
 
         public static List<UserModel> GetAllUsers()
-            => Client.Get<List<Contracts.DataContracts.EntityData.UserDto>>(new GetAllUsersRequest())
+            => Client.Get<List<UserDto>>(new GetAllUsersRequest())
                 .ConvertAll(TinyMapper.Map<UserModel>);
 
         public static List<AnalysisModel> GetAnalysesByPatientId(Guid patientId)
         {
             var request = new GetAnalysesByPatientRequest { PatientId = patientId };
-            return Client.Get<List<Contracts.DataContracts.EntityData.AnalysisDto>>(request)
+            return Client.Get<List<AnalysisDto>>(request)
                 .ConvertAll(TinyMapper.Map<AnalysisModel>);
         }
 
@@ -107,23 +109,23 @@ namespace WinUI.Communication
             => Client.Get<GetExtractBooksResponse>(new GetExtractBooksRequest());
 
         public static PatientModel GetPatientById(Guid id)
-            => TinyMapper.Map<PatientModel>(Client.Get<Contracts.DataContracts.EntityData.PatientDto>(new GetPatientRequest { Id = id }));
+            => TinyMapper.Map<PatientModel>(Client.Get<PatientDto>(new GetPatientRequest { Id = id }));
 
         public static List<PriceListModel> GetPriceList()
-            => Client.Get<List<Contracts.DataContracts.EntityData.PriceListItemDto>>(new GetPriceListRequest())
+            => Client.Get<List<PriceListItemDto>>(new GetPriceListRequest())
                 .ConvertAll(TinyMapper.Map<PriceListModel>);
 
         /// <summary>
         /// Scoped to App.CurrentAffiliateId, so that value must be set before calling.
         /// </summary>
-        public static List<Contracts.DataContracts.JournalDto> GetTodayJournal()
-            => Client.Get<List<Contracts.DataContracts.JournalDto>>(new GetTodayJournalRequest { AffiliateId = App.CurrentAffiliateId });
+        public static List<JournalDto> GetTodayJournal()
+            => Client.Get<List<JournalDto>>(new GetTodayJournalRequest { AffiliateId = App.CurrentAffiliateId });
 
-        public static List<Contracts.DataContracts.PriceListTodayItemDto> GetTodayPriceList(Guid patientId)
-            => Client.Get<List<Contracts.DataContracts.PriceListTodayItemDto>>(new GetTodayPriceListRequest { PatientId = patientId, AffiliateId = App.CurrentAffiliateId });
+        public static List<PriceListTodayItemDto> GetTodayPriceList(Guid patientId)
+            => Client.Get<List<PriceListTodayItemDto>>(new GetTodayPriceListRequest { PatientId = patientId, AffiliateId = App.CurrentAffiliateId });
 
         public static UserModel GetUserById(Guid id)
-            => TinyMapper.Map<UserModel>(Client.Get<Contracts.DataContracts.EntityData.UserDto>(new GetUserRequest { Id = id }));
+            => TinyMapper.Map<UserModel>(Client.Get<UserDto>(new GetUserRequest { Id = id }));
 
         public static UserLoginResult LoginUser(string login, string pass)
         {
@@ -176,10 +178,10 @@ namespace WinUI.Communication
         {
             var request = new UpdateDiagnosesRequest
             {
-                Items = models.ConvertAll(TinyMapper.Map<Contracts.DataContracts.EntityData.DiagnosisDto>),
+                Items = models.ConvertAll(TinyMapper.Map<DiagnosisDto>),
             };
 
-            var response = Client.Post<List<Contracts.DataContracts.EntityData.DiagnosisDto>>(request);
+            var response = Client.Post<List<DiagnosisDto>>(request);
 
             // Ids are paired by index, so the server must return items in the order sent and at
             // least as many. A shorter response throws ArgumentOutOfRangeException after some
@@ -192,10 +194,10 @@ namespace WinUI.Communication
         {
             var request = new UpdateDoctorsRequest
             {
-                Items = models.ConvertAll(TinyMapper.Map<Contracts.DataContracts.EntityData.DoctorDto>),
+                Items = models.ConvertAll(TinyMapper.Map<DoctorDto>),
             };
 
-            var response = Client.Post<List<Contracts.DataContracts.EntityData.DoctorDto>>(request);
+            var response = Client.Post<List<DoctorDto>>(request);
 
             // Same index pairing as UpdateDiagnoses.
             for (int i = 0; i < models.Count; i++)
@@ -206,10 +208,10 @@ namespace WinUI.Communication
         {
             var request = new UpdatePriceListRequest
             {
-                Items = models.ConvertAll(TinyMapper.Map<Contracts.DataContracts.EntityData.PriceListItemDto>),
+                Items = models.ConvertAll(TinyMapper.Map<PriceListItemDto>),
             };
 
-            var response = Client.Post<List<Contracts.DataContracts.EntityData.PriceListItemDto>>(request);
+            var response = Client.Post<List<PriceListItemDto>>(request);
 
             // Same index pairing as UpdateDiagnoses.
             for (int i = 0; i < models.Count; i++)
@@ -220,10 +222,10 @@ namespace WinUI.Communication
         {
             var request = new UpdateUsersRequest
             {
-                Items = models.ConvertAll(TinyMapper.Map<Contracts.DataContracts.EntityData.UserDto>),
+                Items = models.ConvertAll(TinyMapper.Map<UserDto>),
             };
 
-            var response = Client.Post<List<Contracts.DataContracts.EntityData.UserDto>>(request);
+            var response = Client.Post<List<UserDto>>(request);
 
             // Same index pairing as UpdateDiagnoses.
             for (int i = 0; i < models.Count; i++)
