@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
@@ -94,7 +95,7 @@ namespace WinUI.Windows
             };
         }
 
-        private static Guid GetPreferredAffiliateId(System.Collections.Generic.List<AffiliateModel> affiliates)
+        private static Guid GetPreferredAffiliateId(List<AffiliateModel> affiliates)
         {
             if (ConnectionPresets.IsFenvaNorDomain())
             {
@@ -126,7 +127,7 @@ namespace WinUI.Windows
             return fenvaNorFallback != null ? fenvaNorFallback.Id : ConnectionPresets.FenvaNorAffiliateId;
         }
 
-        private static AffiliateModel FindFenvaNor(System.Collections.Generic.List<AffiliateModel> affiliates)
+        private static AffiliateModel FindFenvaNor(List<AffiliateModel> affiliates)
         {
             var byConfiguredId = affiliates.FirstOrDefault(x => x.Id == ConnectionPresets.FenvaNorAffiliateId);
             if (byConfiguredId != null)
@@ -157,8 +158,7 @@ namespace WinUI.Windows
 
         private bool ConfirmAffiliateChangeIfNeeded()
         {
-            var affiliates = System.Linq.Enumerable.ToList(
-                System.Linq.Enumerable.Cast<AffiliateModel>(ComboAffiliate.Items));
+            var affiliates = ComboAffiliate.Items.Cast<AffiliateModel>().ToList();
             var preferredId = GetPreferredAffiliateId(affiliates);
             var selected = SelectedAffiliate;
             if (selected == null || selected.Id == preferredId)

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Timers;
 using System.Windows;
+using System.Windows.Controls;
 using System.Windows.Input;
 using Contracts.Responses;
 using Core.Extensions;
@@ -25,7 +26,7 @@ namespace WinUI.Windows
         /// Each analysis type maps to the tab whose view lists it. BtnAddAnalyses_Click looks types
         /// up here, so a type missing from this map throws KeyNotFoundException when it is added.
         /// </summary>
-        private readonly Dictionary<AnalysisType, System.Windows.Controls.TabItem> analysesTabsMap;
+        private readonly Dictionary<AnalysisType, TabItem> analysesTabsMap;
 
         private AnalysisAddingViewModel analysisAddingViewModel;
         private PatientViewModel patientViewModel;
@@ -34,7 +35,7 @@ namespace WinUI.Windows
         {
             InitializeComponent();
             patientViewModel = new PatientViewModel();
-            analysesTabsMap = new Dictionary<AnalysisType, System.Windows.Controls.TabItem>
+            analysesTabsMap = new Dictionary<AnalysisType, TabItem>
             {
                 { AnalysisType.Hiv, AnalysesMain },
                 { AnalysisType.Main, AnalysesMain },

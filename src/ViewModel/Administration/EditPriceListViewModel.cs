@@ -5,8 +5,10 @@
  * remove rows, while saving follows the base rule that every row is valid.
  */
 using Core.Extensions;
+using Dal.Enums;
 using GalaSoft.MvvmLight;
 using System;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using WinUI.Communication;
@@ -29,7 +31,7 @@ namespace WinUI.ViewModel.Administration
         public EditPriceListViewModel()
         {
             // Each enum value becomes an entry whose name is its description.
-            this.AnalysisTypes = Enum.GetValues(typeof(Dal.Enums.AnalysisType)).Cast<Dal.Enums.AnalysisType>().Select(x => new ComboBoxDataViewModel<Dal.Enums.AnalysisType>
+            this.AnalysisTypes = Enum.GetValues(typeof(AnalysisType)).Cast<AnalysisType>().Select(x => new ComboBoxDataViewModel<AnalysisType>
             {
                 Id = x,
                 Name = x.GetDescription()
@@ -48,9 +50,9 @@ namespace WinUI.ViewModel.Administration
 
         #region Public Properties
 
-        public System.Collections.Generic.IEnumerable<ComboBoxDataViewModel<Dal.Enums.AnalysisType>> AnalysisTypes { get; set; }
+        public IEnumerable<ComboBoxDataViewModel<AnalysisType>> AnalysisTypes { get; set; }
 
-        public System.Collections.Generic.IEnumerable<ComboBoxDataViewModel<Guid>> Affiliates { get; set; }
+        public IEnumerable<ComboBoxDataViewModel<Guid>> Affiliates { get; set; }
 
         public Guid AffiliateId
         {
@@ -72,7 +74,7 @@ namespace WinUI.ViewModel.Administration
         /// <summary>
         /// The whole price list is fetched on every read and filtered on the client.
         /// </summary>
-        protected override System.Collections.Generic.IEnumerable<PriceListModel> GetAllModels => ServerConnector.GetPriceList().Where(x => x.AffiliateId == this.AffiliateId);
+        protected override IEnumerable<PriceListModel> GetAllModels => ServerConnector.GetPriceList().Where(x => x.AffiliateId == this.AffiliateId);
 
         protected override string RemoveEntityQuestionText => "Вы уверены, что хотите удалить выбранную позицию прайс-листа?";
 
@@ -86,11 +88,11 @@ namespace WinUI.ViewModel.Administration
         /// A new row takes the branch currently shown, so it stays inside this branch's filter
         /// after saving.
         /// </summary>
-        protected override PriceListModel CreateNewDefaultModel() => new PriceListModel { AnalysisType = Dal.Enums.AnalysisType.General, Name = "Новая позиция", AffiliateId = this.AffiliateId };
+        protected override PriceListModel CreateNewDefaultModel() => new PriceListModel { AnalysisType = AnalysisType.General, Name = "Новая позиция", AffiliateId = this.AffiliateId };
 
         protected override void RemoveModel(PriceListModel model) => ServerConnector.RemovePriceListItem(model.Id);
 
-        protected override void UpdateModel(System.Collections.Generic.List<PriceListModel> models) => ServerConnector.UpdatePriceList(models);
+        protected override void UpdateModel(List<PriceListModel> models) => ServerConnector.UpdatePriceList(models);
 
         /// <summary>
         /// Both checks must pass: the user must be a super admin, and the base rule must allow

@@ -8,6 +8,7 @@ using Core.Extensions;
 using Dal.Enums;
 using Core.Helpers;
 using Nelibur.ObjectMapper;
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using WinUI.Communication;
@@ -24,7 +25,7 @@ namespace WinUI.ViewModel.Administration
         public EditUsersViewModel()
         {
             // Only roles that pass CheckRights are offered.
-            this.Roles = System.Enum.GetValues(typeof(Role)).Cast<Role>().Where(CheckRights).Select(x => new ComboBoxDataViewModel<Role>
+            this.Roles = Enum.GetValues(typeof(Role)).Cast<Role>().Where(CheckRights).Select(x => new ComboBoxDataViewModel<Role>
             {
                 Id = x,
                 Name = x.GetDescription()
@@ -35,7 +36,7 @@ namespace WinUI.ViewModel.Administration
 
         #region Public Properties
 
-        public System.Collections.Generic.IEnumerable<ComboBoxDataViewModel<Role>> Roles { get; set; }
+        public IEnumerable<ComboBoxDataViewModel<Role>> Roles { get; set; }
 
         #endregion
 
@@ -44,7 +45,7 @@ namespace WinUI.ViewModel.Administration
         /// <summary>
         /// A super admin sees everyone; others get the list without super-admin accounts.
         /// </summary>
-        protected override System.Collections.Generic.IEnumerable<UserViewModel> GetAllModels => ServerConnector.GetAllUsers()
+        protected override IEnumerable<UserViewModel> GetAllModels => ServerConnector.GetAllUsers()
            .Where(x => UserRights.IsSuperAdmin || x.Role != Role.SuperAdmin)
            .Select(TinyMapper.Map<UserViewModel>);
 
@@ -68,7 +69,7 @@ namespace WinUI.ViewModel.Administration
         protected override UserViewModel CreateNewDefaultModel() => new UserViewModel
         {
             AffiliateId = App.CurrentAffiliateId,
-            Role = Dal.Enums.Role.Analyst
+            Role = Role.Analyst
         };
 
         protected override void RemoveModel(UserViewModel model) => ServerConnector.RemoveUser(model.Id);

@@ -2,6 +2,7 @@
  * Holds one row of the period report as display strings; FromExtractItem formats the server item's
  * cost and counts with the current culture, so separators follow the user's locale.
  */
+using Contracts.DataContracts;
 using System.Globalization;
 
 namespace WinUI.ViewModel.Administration
@@ -25,7 +26,7 @@ namespace WinUI.ViewModel.Administration
         /// <summary>
         /// String cells let the summary rows built elsewhere leave a column empty.
         /// </summary>
-        public static ExtractItemViewModel FromExtractItem(Contracts.DataContracts.ExtractItem item)
+        public static ExtractItemViewModel FromExtractItem(ExtractItem item)
         {
             return new ExtractItemViewModel
             {

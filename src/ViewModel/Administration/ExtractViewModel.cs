@@ -7,6 +7,7 @@
  */
 using Contracts.DataContracts.EntityData;
 using Contracts.Requests;
+using Contracts.Responses;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.CommandWpf;
 using System;
@@ -41,7 +42,7 @@ namespace WinUI.ViewModel.Administration
 
 		public Guid AffiliateId { get; set; }
 
-		public Contracts.Responses.GetExtractBooksResponse Books { get; private set; }
+		public GetExtractBooksResponse Books { get; private set; }
 
 		public Guid DoctorId { get; set; }
 
