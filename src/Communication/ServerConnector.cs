@@ -96,11 +96,8 @@ namespace WinUI.Communication
                 .ConvertAll(TinyMapper.Map<UserModel>);
 
         public static List<AnalysisModel> GetAnalysesByPatientId(Guid patientId)
-        {
-            var request = new GetAnalysesByPatientRequest { PatientId = patientId };
-            return Client.Get<List<AnalysisDto>>(request)
+            => Client.Get<List<AnalysisDto>>(new GetAnalysesByPatientRequest { PatientId = patientId })
                 .ConvertAll(TinyMapper.Map<AnalysisModel>);
-        }
 
         public static GetExtractResponse GetExtract(GetExtractRequest request)
             => Client.Get<GetExtractResponse>(request);

@@ -52,8 +52,7 @@ namespace WinUI.Windows
                     throw new InvalidOperationException("Сервер вернул пустой список филиалов.");
 
                 ComboAffiliate.ItemsSource = affiliates;
-                var preferredId = GetPreferredAffiliateId(affiliates);
-                SelectAffiliate(preferredId);
+                SelectAffiliate(GetPreferredAffiliateId(affiliates));
             }
             catch (Exception ex)
             {
@@ -205,8 +204,7 @@ namespace WinUI.Windows
                 App.CurrentUser = TinyMapper.Map<UserModel>(result.User);
                 SaveLastChoice(selected);
 
-                var window = new MainWindow();
-                window.Show();
+                new MainWindow().Show();
                 Close();
             }
             catch (Exception exception)

@@ -373,8 +373,7 @@ namespace WinUI.Windows
         /// </summary>
         private void SaveChosenAnalyses()
         {
-            var analyses = GetChosenAnalyses();
-            foreach (var analysis in analyses)
+            foreach (var analysis in GetChosenAnalyses())
             {
                 analysis.IsChosen = false;
                 ServerConnector.AddOrUpdateAnalysis(analysis.Model);

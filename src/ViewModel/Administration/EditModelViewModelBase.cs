@@ -78,8 +78,7 @@ namespace WinUI.ViewModel.Administration
 
         private void AddExecute()
         {
-            var newItem = CreateNewDefaultModel();
-            Items.Add(newItem);
+            Items.Add(CreateNewDefaultModel());
         }
 
         protected virtual bool CanAddExecute() => true;
@@ -91,8 +90,7 @@ namespace WinUI.ViewModel.Administration
 
         private void RemoveExecute()
         {
-            var isYes = PopupMessageManager.Question(RemoveEntityQuestionText);
-            if (!isYes)
+            if (!PopupMessageManager.Question(RemoveEntityQuestionText))
                 return;
             var model = Items[SelectedItemIndex];
             Items.Remove(model);

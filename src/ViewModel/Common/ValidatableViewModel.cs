@@ -83,13 +83,12 @@ namespace WinUI.ViewModel.Common
                 {
                     // An empty search clears the conclusion, so an earlier suggestion does not
                     // linger after values change back to normal.
-                    var attempts = SearchDiagnoses();
-                    if (attempts.Any())
+                    var diagnoses = SearchDiagnoses();
+                    if (diagnoses.Any())
                     {
                         // Duplicates are dropped before joining, e.g. ["A", "B", "A"] becomes "A.
                         // B.".
-                        var conclusion = string.Join(". ", attempts.Distinct()) + ".";
-                        model.Conclusion = conclusion;
+                        model.Conclusion = string.Join(". ", diagnoses.Distinct()) + ".";
                     }
                     else
                         model.Conclusion = string.Empty;
@@ -150,9 +149,7 @@ namespace WinUI.ViewModel.Common
         /// </summary>
         public HashSet<string> ForceValidate()
         {
-            var results = GetType().GetProperties()
-                .Select(prop => this[prop.Name]);
-            foreach (var _ in results)
+            foreach (var _ in GetType().GetProperties().Select(prop => this[prop.Name]))
             {
                 // the indexer is read only for its validation side effect
             }
