@@ -28,7 +28,7 @@ namespace WinUI.Validation
                 if (min != null)
                 {
                     // min is boxed, so the object overload runs; for doubles it returns exactly
-                    // -1, 0 or 1, which the tests below rely on.
+                    // -1, 0 or 1, which the checks below rely on.
                     compare = value.CompareTo(min);
                     // The lower bound is checked first, so a value below min is a warning whatever
                     // max is.
